@@ -1,0 +1,38 @@
+using System.Threading;
+using System.Threading.Tasks;
+using Renrelia.Hostpanel.Plugins.Namecheap.Application.Interfaces;
+using Renrelia.Hostpanel.Plugins.Namecheap.Domain;
+using Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Wire;
+using Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Xml;
+using Microsoft.Extensions.Logging;
+
+namespace Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure;
+
+/// <summary>Carries out Namecheap's four commands for a host's own name servers through one request sender and one command-runner.</summary>
+internal sealed class NamecheapNameserverClient : INamecheapNameserverApi {
+    /// <summary>
+    /// The runner is the only state, shared by all four commands. Create, update and delete each
+    /// succeed only when their own result element carries a true IsSuccess attribute. Update sends
+    /// the old address beside the new one.
+    /// </summary>
+    private readonly NamecheapCommandRunner _runner;
+
+    /// <summary>Creates the nameserver client over a transport that hands out HTTP clients and a logger for the refusals the rule reads.</summary>
+    public NamecheapNameserverClient(global::Hostpanel.Sdk.Plugins.Provisioning.IPanelTransport transport, ILogger logger) {
+        // Each client builds its own sender and answer rule. The logger passed here is the one
+        // that receives the refusal and unlisted-error warnings.
+        _runner = new NamecheapCommandRunner(new NamecheapRequestSender(transport), new NamecheapAnswers(logger));
+    }
+
+    /// <inheritdoc />
+    public Task<NamecheapReply<NamecheapChildNameserver>> GetAsync(NamecheapConnection connection, NamecheapDomainName domain, string hostName, CancellationToken ct) => _runner.QueryAsync(connection, "namecheap.domains.ns.getInfo", NamecheapForms.ChildNameserver(domain, hostName), response => NamecheapNameserverReader.ReadInfo(response, hostName, "namecheap.domains.ns.getInfo"), ct);
+
+    /// <inheritdoc />
+    public Task<NamecheapReply> CreateAsync(NamecheapConnection connection, NamecheapDomainName domain, string hostName, string address, CancellationToken ct) => _runner.ChangeAsync(connection, "namecheap.domains.ns.create", NamecheapForms.ChildNameserverCreate(domain, hostName, address), "DomainNSCreateResult", "IsSuccess", ct);
+
+    /// <inheritdoc />
+    public Task<NamecheapReply> UpdateAsync(NamecheapConnection connection, NamecheapDomainName domain, string hostName, string oldAddress, string address, CancellationToken ct) => _runner.ChangeAsync(connection, "namecheap.domains.ns.update", NamecheapForms.ChildNameserverUpdate(domain, hostName, oldAddress, address), "DomainNSUpdateResult", "IsSuccess", ct);
+
+    /// <inheritdoc />
+    public Task<NamecheapReply> DeleteAsync(NamecheapConnection connection, NamecheapDomainName domain, string hostName, CancellationToken ct) => _runner.ChangeAsync(connection, "namecheap.domains.ns.delete", NamecheapForms.ChildNameserver(domain, hostName), "DomainNSDeleteResult", "IsSuccess", ct);
+}
