@@ -201,7 +201,7 @@ internal sealed class NamecheapDnsOperations
             }
 
             // The write is built from what change left in hosts, not from current.Hosts.
-            NamecheapOperationResult result = await _api.SetHostsAsync(
+            NamecheapReply result = await _api.SetHostsAsync(
                 credentials, name, current.Edited(hosts, addsMx), ct);
             return NamecheapOutcomes.ActionResult(result);
         });

@@ -112,11 +112,11 @@ internal static class NamecheapDomainReader
         var details = result.Child(DomainDetails);
         var whoisguard = result.Child(Whoisguard);
         var guardId = whoisguard?.Child(WhoisguardIdName)?.Text();
-        // An ID of "0" means no privacy subscription, so the domain reads as Unavailable and its
+        // An ID of "0" means no privacy subscription, so the domain reads as NotPresent and its
         // Enabled flag is ignored.
         var guarded = guardId is { Length: > 0 } && guardId != NoSubscriptionId;
         var privacy = !guarded
-            ? NamecheapPrivacy.Unavailable
+            ? NamecheapPrivacy.NotPresent
             : NamecheapXml.IsTrue(whoisguard?.Attr("Enabled"))
                 ? NamecheapPrivacy.Enabled
                 : NamecheapPrivacy.Disabled;
