@@ -7,11 +7,6 @@ namespace Renrelia.Hostpanel.Plugins.Namecheap.Tests;
 
 public sealed class NamecheapOrderTests
 {
-    private static readonly RegistrarContact Ana = new(
-        "Ana", "Lima", null, "ana@example.org", "+1.5555550100", "1 Main St", null, "Springfield", "IL", "62701", "US");
-
-    private static readonly RegistrarDomain Example = new("example.com");
-
     [Fact]
     public async Task Availability_is_read_from_the_check()
     {
