@@ -223,7 +223,7 @@ public sealed class NamecheapDomainJobTests
     }
 
     [Fact]
-    public async Task Pricing_balance_and_the_unsupported_jobs_answer_for_the_account()
+    public async Task Pricing_and_balance_are_read_for_the_account()
     {
         var transport = new NamecheapTestTransport(
             Ok("<UserGetPricingResult><ProductType Name='domains'><ProductCategory Name='register'><Product Name='com'>"
@@ -236,10 +236,18 @@ public sealed class NamecheapDomainJobTests
 
         Assert.Equal(20.36m, pricing.Single().Register[2]);
         Assert.Equal(new RegistrarBalance("USD", 1234.50m), balance.Value);
+    }
+
+    [Fact]
+    public async Task Cancel_transfer_epp_code_and_auto_renew_are_not_supported()
+    {
+        var transport = new NamecheapTestTransport();
+        var plugin = transport.Plugin();
+
         Assert.Equal(ResultOutcome.NotSupported, (await plugin.CancelTransferAsync(new(Connection, Example), default)).Outcome);
         Assert.Equal(ResultOutcome.NotSupported, (await plugin.GetEppCodeAsync(new(Connection, Example), default)).Outcome);
         Assert.Equal(ResultOutcome.NotSupported, (await plugin.SetAutoRenewAsync(new(Connection, Example, true), default)).Outcome);
-        Assert.Equal(2, transport.Sent.Count);
+        Assert.Empty(transport.Sent);
     }
 
     [Fact]

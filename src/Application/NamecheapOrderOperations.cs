@@ -95,16 +95,9 @@ internal sealed class NamecheapOrderOperations
     public Task<ValueResult<RegistrarOrder, RegistrarRefusalReason>> CheckDomainActiveAsync(
         RegistrarDomainContext context,
         CancellationToken ct) =>
-        NamecheapTargets.ValueAsync(_api, context.Connection, context.Domain.Name, async (connection, domain) =>
+        InAccountAsync(context, async (connection, domain, summary, reference) =>
         {
-            var found = await _api.FindDomainAsync(connection, domain, ct);
-            if (found.Failure is { } failure)
-            {
-                return NamecheapOutcomes.ValueFailure<RegistrarOrder>(failure);
-            }
-
-            var reference = NamecheapTargets.ReferenceOf(context.Domain, domain);
-            if (found.Value is { } summary)
+            if (summary is not null)
             {
                 return Done(summary.IsExpired ? RegistrarOrderStatus.Expired : RegistrarOrderStatus.Active, reference, summary.ExpiresAt);
             }
@@ -116,9 +109,9 @@ internal sealed class NamecheapOrderOperations
                      })
             {
                 var listed = await _api.FindTransferAsync(connection, domain, transfer, ct);
-                if (listed.Failure is { } transferFailure)
+                if (listed.Failure is { } failure)
                 {
-                    return NamecheapOutcomes.ValueFailure<RegistrarOrder>(transferFailure);
+                    return NamecheapOutcomes.ValueFailure<RegistrarOrder>(failure);
                 }
 
                 if (listed.Value is not null)
@@ -128,7 +121,7 @@ internal sealed class NamecheapOrderOperations
             }
 
             return ValueResult<RegistrarOrder, RegistrarRefusalReason>.NotFound();
-        });
+        }, ct);
 
     /// <summary>
     /// Only an expired domain is reactivated; one that has not expired is active already and
@@ -137,23 +130,28 @@ internal sealed class NamecheapOrderOperations
     public Task<ValueResult<RegistrarOrder, RegistrarRefusalReason>> RestoreDomainAsync(
         RegistrarDomainContext context,
         CancellationToken ct) =>
+        InAccountAsync(context, async (connection, domain, summary, reference) => summary switch
+        {
+            null => ValueResult<RegistrarOrder, RegistrarRefusalReason>.NotFound(),
+            { IsExpired: true } => Ordered(
+                await _api.ReactivateDomainAsync(connection, domain, ct), "reactivation", domain, RegistrarOrderStatus.Active, reference),
+            _ => Done(RegistrarOrderStatus.Active, reference, summary.ExpiresAt),
+        }, ct);
+
+    /// <summary>
+    /// Looks the domain up in the account first; run gets its summary, or null when the account
+    /// does not hold it, with the reference the order carries.
+    /// </summary>
+    private Task<ValueResult<RegistrarOrder, RegistrarRefusalReason>> InAccountAsync(
+        RegistrarDomainContext context,
+        Func<NamecheapConnection, NamecheapDomainName, NamecheapDomainSummary?, string, Task<ValueResult<RegistrarOrder, RegistrarRefusalReason>>> run,
+        CancellationToken ct) =>
         NamecheapTargets.ValueAsync(_api, context.Connection, context.Domain.Name, async (connection, domain) =>
         {
             var found = await _api.FindDomainAsync(connection, domain, ct);
-            if (found.Failure is { } failure)
-            {
-                return NamecheapOutcomes.ValueFailure<RegistrarOrder>(failure);
-            }
-
-            if (found.Value is not { } summary)
-            {
-                return ValueResult<RegistrarOrder, RegistrarRefusalReason>.NotFound();
-            }
-
-            var reference = NamecheapTargets.ReferenceOf(context.Domain, domain);
-            return summary.IsExpired
-                ? Ordered(await _api.ReactivateDomainAsync(connection, domain, ct), "reactivation", domain, RegistrarOrderStatus.Active, reference)
-                : Done(RegistrarOrderStatus.Active, reference, summary.ExpiresAt);
+            return found.Failure is { } failure
+                ? NamecheapOutcomes.ValueFailure<RegistrarOrder>(failure)
+                : await run(connection, domain, found.Value, NamecheapTargets.ReferenceOf(context.Domain, domain));
         });
 
     /// <summary>

@@ -110,7 +110,7 @@ internal sealed class NamecheapStandIn(NamecheapStandInSettings settings, TimePr
                     "namecheap.domains.create" => Create(Field),
                     "namecheap.domains.getlist" => List(Field),
                     "namecheap.domains.getinfo" => Info(Held(Field("DomainName"))),
-                    "namecheap.domains.renew" => Renew(Held(Field("DomainName")), Years(Field("Years"))),
+                    "namecheap.domains.renew" => Renew(Held(Field("DomainName")), Number(Field("Years"), 1)),
                     "namecheap.domains.reactivate" => Reactivate(Held(Field("DomainName"))),
                     "namecheap.domains.transfer.create" => Transfer(Field("DomainName").ToLowerInvariant(), Field("EPPCode")),
                     "namecheap.domains.transfer.getlist" => Transfers(Field),
@@ -170,7 +170,7 @@ internal sealed class NamecheapStandIn(NamecheapStandInSettings settings, TimePr
     private XElement Create(Func<string, string> field)
     {
         var name = field("DomainName").ToLowerInvariant();
-        var years = Years(field("Years"));
+        var years = Number(field("Years"), 1);
         var yearly = PriceOf(name, "register");
         if (IsTaken(name))
         {
@@ -464,8 +464,6 @@ internal sealed class NamecheapStandIn(NamecheapStandInSettings settings, TimePr
         new("Paging", new XElement("TotalItems", total), new XElement("CurrentPage", page), new XElement("PageSize", size));
 
     private static string TldOf(string name) => name[(name.IndexOf('.') + 1)..];
-
-    private static int Years(string text) => Number(text, 1);
 
     private static int Number(string text, int fallback) =>
         int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out var number) ? number : fallback;
