@@ -53,7 +53,6 @@ internal sealed class NamecheapStandInDomain
     public NamecheapStandInPremium? Premium { get; init; }
     public bool Locked { get; set; }
     public bool PrivacyEnabled { get; set; }
-    public string PrivacyEmail { get; set; } = "";
 
     /// <summary>Null while the domain is on Namecheap's own DNS.</summary>
     public List<string>? Nameservers { get; set; }
@@ -124,8 +123,8 @@ internal sealed class NamecheapStandIn(NamecheapStandInSettings settings, TimePr
                     "namecheap.domains.dns.sethosts" => SetHosts(Split(Field), Field),
                     "namecheap.domains.dns.getemailforwarding" => Forwards(Held(Field("DomainName"))),
                     "namecheap.domains.dns.setemailforwarding" => SetForwards(Held(Field("DomainName")), Field),
-                    "namecheap.whoisguard.enable" => Privacy(Field("WhoisguardID"), true, Field("ForwardedToEmail")),
-                    "namecheap.whoisguard.disable" => Privacy(Field("WhoisguardID"), false, ""),
+                    "namecheap.whoisguard.enable" => Privacy(Field("WhoisguardID"), true),
+                    "namecheap.whoisguard.disable" => Privacy(Field("WhoisguardID"), false),
                     "namecheap.users.getpricing" => Pricing(),
                     "namecheap.users.getbalances" => new XElement("UserGetBalancesResult",
                         new XAttribute("Currency", settings.Currency), new XAttribute("AvailableBalance", Money(_balance)),
@@ -343,12 +342,11 @@ internal sealed class NamecheapStandIn(NamecheapStandInSettings settings, TimePr
         return Success("DomainEmailForwardingResult", domain);
     }
 
-    private XElement Privacy(string id, bool enabled, string email)
+    private XElement Privacy(string id, bool enabled)
     {
         var domain = _domains.Values.FirstOrDefault(held => held.WhoisguardId.ToString(CultureInfo.InvariantCulture) == id)
             ?? throw new NamecheapStandInRefusal(NotFound, $"No WhoisGuard {id}.");
         domain.PrivacyEnabled = enabled;
-        domain.PrivacyEmail = email;
         return new XElement(enabled ? "WhoisguardEnableResult" : "WhoisguardDisableResult",
             new XAttribute("DomainName", domain.Name), new XAttribute("IsSuccess", true));
     }
