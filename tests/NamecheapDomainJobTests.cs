@@ -151,7 +151,7 @@ public sealed class NamecheapDomainJobTests
     [Fact]
     public async Task Email_forwarding_edits_the_whole_rule_list()
     {
-        var rules = Ok("<DomainEmailForwardingResult><Forward mailbox='info' ForwardTo='ana@example.org'/></DomainEmailForwardingResult>");
+        var rules = Ok("<DomainEmailForwardingResult><Forward mailbox='info'>ana@example.org</Forward></DomainEmailForwardingResult>");
         var written = Ok("<DomainEmailForwardingResult IsSuccess='true'/>");
         NamecheapTestTransport Editing(params string[] answers) => new([Account("IsOurDNS='true'"), rules, .. answers]);
         var on = new NamecheapTestTransport(Account("IsOurDNS='false'"));

@@ -329,7 +329,7 @@ internal sealed class NamecheapStandIn(NamecheapStandInSettings settings, TimePr
 
     private static XElement Forwards(NamecheapStandInDomain domain) =>
         new("DomainEmailForwardingResult", new XAttribute("Domain", domain.Name), domain.Forwards.Select(forward =>
-            new XElement("Forward", new XAttribute("mailbox", forward.Mailbox), new XAttribute("ForwardTo", forward.ForwardTo))));
+            new XElement("Forward", new XAttribute("mailbox", forward.Mailbox), forward.ForwardTo)));
 
     private static XElement SetForwards(NamecheapStandInDomain domain, Func<string, string> field)
     {

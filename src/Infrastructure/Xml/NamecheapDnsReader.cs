@@ -58,13 +58,13 @@ internal static class NamecheapDnsReader {
             throw new NamecheapUnexpectedReplyException(command);
         }
 
-        // The attributes are matched by name exactly as written, lower-case "mailbox" beside
-        // "ForwardTo". Both are trimmed before the empty check, so a whitespace-only value drops
-        // the entry.
+        // The mailbox is the lower-case "mailbox" attribute; the destination is a "ForwardTo"
+        // attribute where there is one, else the entry's text, which is how Namecheap writes it.
+        // Both are trimmed before the empty check, so a whitespace-only value drops the entry.
         return NamecheapXml.Children(result, ForwardEntry)
             .Select(entry => new NamecheapEmailForward(
                 NamecheapXml.Attr(entry, "mailbox")?.Trim() ?? string.Empty,
-                NamecheapXml.Attr(entry, "ForwardTo")?.Trim() ?? string.Empty))
+                NamecheapXml.Attr(entry, "ForwardTo")?.Trim() ?? NamecheapXml.Text(entry)))
             .Where(rule => rule.Mailbox.Length > 0 && rule.ForwardTo.Length > 0)
             .ToList();
     }
