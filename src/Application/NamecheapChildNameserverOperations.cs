@@ -116,7 +116,7 @@ internal sealed class NamecheapChildNameserverOperations
             var host = hostName.Trim().TrimEnd('.').ToLowerInvariant();
 
             // A host the domain does not own is not one this registrar carries.
-            if (!host.EndsWith("." + name.Full.ToLowerInvariant(), System.StringComparison.Ordinal))
+            if (!host.EndsWith("." + name.Full.ToLowerInvariant(), StringComparison.Ordinal))
             {
                 return NamecheapOutcomes.ActionRefused(RegistrarRefusalReason.Unsupported);
             }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Hostpanel.Sdk.Plugins.Enums;
 using Hostpanel.Sdk.Plugins.Registrar;
 using Hostpanel.Sdk.Plugins.Results;
 using Renrelia.Hostpanel.Plugins.Namecheap.Application.Interfaces;
@@ -29,7 +30,7 @@ internal sealed class NamecheapDnsOperations
     /// with NotDelegated. An empty list therefore means the zone is on our DNS but no host mapped
     /// to a record.
     /// </summary>
-    public Task<ValueResult<IReadOnlyList<RegistrarDnsRecord>, global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason>>
+    public Task<ValueResult<IReadOnlyList<RegistrarDnsRecord>, RegistrarRefusalReason>>
         GetDnsRecordsAsync(RegistrarDomainContext context, CancellationToken ct)
     {
         return NamecheapTargets.ValueAsync<IReadOnlyList<RegistrarDnsRecord>>(
@@ -47,14 +48,14 @@ internal sealed class NamecheapDnsOperations
                 // represent are left out of the list rather than failing it.
                 return value.IsUsingOurDns
                     ? ValueResult<IReadOnlyList<RegistrarDnsRecord>,
-                            global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason>.Done([.. value.Hosts
+                            RegistrarRefusalReason>.Done([.. value.Hosts
                                 .Select(host => host.ToRecord()).OfType<RegistrarDnsRecord>()])
                     : NamecheapOutcomes.ValueRefused<IReadOnlyList<RegistrarDnsRecord>>(
-                        global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason.NotDelegated);
+                        RegistrarRefusalReason.NotDelegated);
             });
     }
 
-    public Task<OperationResult<global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason>> AddDnsRecordAsync(
+    public Task<OperationResult<RegistrarRefusalReason>> AddDnsRecordAsync(
         RegistrarDnsRecordContext context, CancellationToken ct)
     {
         // The conversion runs before any API call, so an unsupported record is refused without
@@ -63,7 +64,7 @@ internal sealed class NamecheapDnsOperations
         if (host is null)
         {
             return Task.FromResult(NamecheapOutcomes.ActionRefused(
-                global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason.UnsupportedRecord));
+                RegistrarRefusalReason.UnsupportedRecord));
         }
 
         return ModifyAsync(context.Connection, context.Domain, host.IsMx, hosts =>
@@ -72,7 +73,7 @@ internal sealed class NamecheapDnsOperations
             // repeating an add is harmless.
             if (hosts.Any(existing => existing.Matches(context.Record)))
             {
-                return OperationResult<global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason>.AlreadyDone();
+                return OperationResult<RegistrarRefusalReason>.AlreadyDone();
             }
 
             hosts.Add(host);
@@ -82,14 +83,14 @@ internal sealed class NamecheapDnsOperations
         }, ct);
     }
 
-    public Task<OperationResult<global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason>> UpdateDnsRecordAsync(
+    public Task<OperationResult<RegistrarRefusalReason>> UpdateDnsRecordAsync(
         RegistrarDnsRecordUpdateContext context, CancellationToken ct)
     {
         NamecheapDnsHost? updated = NamecheapDnsHost.TryFrom(context.Updated);
         if (updated is null)
         {
             return Task.FromResult(NamecheapOutcomes.ActionRefused(
-                global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason.UnsupportedRecord));
+                RegistrarRefusalReason.UnsupportedRecord));
         }
 
         return ModifyAsync(context.Connection, context.Domain, updated.IsMx, hosts =>
@@ -102,15 +103,15 @@ internal sealed class NamecheapDnsOperations
             if (existing < 0)
             {
                 return hosts.Any(host => host.HasContentOf(context.Updated))
-                    ? OperationResult<global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason>.AlreadyDone()
-                    : OperationResult<global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason>.NotFound();
+                    ? OperationResult<RegistrarRefusalReason>.AlreadyDone()
+                    : OperationResult<RegistrarRefusalReason>.NotFound();
             }
 
             // "Already changed" means our own record already says what the
             // caller wants it to say.
             if (hosts[existing].HasContentOf(context.Updated))
             {
-                return OperationResult<global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason>.AlreadyDone();
+                return OperationResult<RegistrarRefusalReason>.AlreadyDone();
             }
 
             // Replacing in place keeps every other host and its position in the list.
@@ -119,7 +120,7 @@ internal sealed class NamecheapDnsOperations
         }, ct);
     }
 
-    public Task<OperationResult<global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason>> DeleteDnsRecordAsync(
+    public Task<OperationResult<RegistrarRefusalReason>> DeleteDnsRecordAsync(
         RegistrarDnsRecordRemovalContext context, CancellationToken ct)
     {
         // Every matching host is removed. Removing none answers AlreadyDone with no write, so
@@ -128,11 +129,11 @@ internal sealed class NamecheapDnsOperations
         return ModifyAsync(context.Connection, context.Domain, addsMx: false, hosts =>
             hosts.RemoveAll(host => host.Matches(context.Record)) is not 0
                 ? null!
-                : OperationResult<global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason>.AlreadyDone(),
+                : OperationResult<RegistrarRefusalReason>.AlreadyDone(),
             ct);
     }
 
-    public Task<OperationResult<global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason>> SetDnsManagementAsync(
+    public Task<OperationResult<RegistrarRefusalReason>> SetDnsManagementAsync(
         RegistrarFlagContext context, CancellationToken ct)
     {
         return NamecheapTargets.ActionAsync(_api, context.Connection, context.Domain.Name, async (connection, domain) =>
@@ -147,19 +148,19 @@ internal sealed class NamecheapDnsOperations
             NamecheapDomainSummary? summary = found.Value;
             if (summary is null)
             {
-                return OperationResult<global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason>.NotFound();
+                return OperationResult<RegistrarRefusalReason>.NotFound();
             }
 
             // Comparing first means the nameserver call is made only when the state has to change.
             if (summary.IsOurDns == context.Enabled)
             {
-                return OperationResult<global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason>.AlreadyDone();
+                return OperationResult<RegistrarRefusalReason>.AlreadyDone();
             }
 
             // Switching off is not supported, rather than failed.
             return context.Enabled
                 ? NamecheapOutcomes.ActionResult(await _api.UseDefaultNameserversAsync(connection, domain, ct))
-                : OperationResult<global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason>.NotSupported();
+                : OperationResult<RegistrarRefusalReason>.NotSupported();
         });
     }
 
@@ -169,11 +170,11 @@ internal sealed class NamecheapDnsOperations
     /// straight back. Answering null means "write it"; any other answer is
     /// returned without writing.
     /// </summary>
-    private Task<OperationResult<global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason>> ModifyAsync(
+    private Task<OperationResult<RegistrarRefusalReason>> ModifyAsync(
         RegistrarConnection connection,
         RegistrarDomain domain,
         bool addsMx,
-        Func<List<NamecheapDnsHost>, OperationResult<global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason>> change,
+        Func<List<NamecheapDnsHost>, OperationResult<RegistrarRefusalReason>> change,
         CancellationToken ct)
     {
         // The delegation check runs before change, so callbacks only ever see hosts of a zone on
@@ -190,11 +191,11 @@ internal sealed class NamecheapDnsOperations
             if (!current.IsUsingOurDns)
             {
                 return NamecheapOutcomes.ActionRefused(
-                    global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason.NotDelegated);
+                    RegistrarRefusalReason.NotDelegated);
             }
 
             List<NamecheapDnsHost> hosts = [.. current.Hosts];
-            OperationResult<global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason>? refused = change(hosts);
+            OperationResult<RegistrarRefusalReason>? refused = change(hosts);
             if (refused is not null)
             {
                 return refused;

@@ -2,6 +2,7 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Hostpanel.Sdk.Plugins.Enums;
 using Hostpanel.Sdk.Plugins.Registrar;
 using Hostpanel.Sdk.Plugins.Results;
 using Renrelia.Hostpanel.Plugins.Namecheap.Application.Interfaces;
@@ -24,7 +25,7 @@ internal sealed class NamecheapDomainListOperations
         _api = api;
     }
 
-    public async Task<ValueResult<RegistrarDomainPage, global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason>>
+    public async Task<ValueResult<RegistrarDomainPage, RegistrarRefusalReason>>
         ListDomainsAsync(RegistrarDomainListContext context, CancellationToken ct)
     {
         // An unresolved connection answers NoAccess before the cursor is read, so bad credentials
@@ -39,7 +40,7 @@ internal sealed class NamecheapDomainListOperations
         {
             // A cursor that was never one of ours.
             return NamecheapOutcomes.ValueRefused<RegistrarDomainPage>(
-                global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason.NotDelegated);
+                RegistrarRefusalReason.NotDelegated);
         }
 
         NamecheapReply<NamecheapDomainPage> reply = await _api.ListDomainsPageAsync(connection, null, page, ct);
@@ -51,7 +52,7 @@ internal sealed class NamecheapDomainListOperations
         NamecheapDomainPage value = reply.Require();
         // The next cursor is the following page number as invariant text, or null on the last
         // page; after page 3 it is "4".
-        return ValueResult<RegistrarDomainPage, global::Hostpanel.Sdk.Plugins.Enums.RegistrarRefusalReason>.Done(
+        return ValueResult<RegistrarDomainPage, RegistrarRefusalReason>.Done(
             new RegistrarDomainPage(
                 [.. value.Items.Select(entry =>
                     new RegistrarListedDomain(new RegistrarDomain(entry.Name, entry.Name), entry.ExpiresAt))],

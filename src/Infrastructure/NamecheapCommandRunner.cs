@@ -20,7 +20,7 @@ internal sealed class NamecheapCommandRunner {
     }
 
     /// <summary>Carries out a command that returns data, and reads the data from the answer.</summary>
-    public async Task<NamecheapReply<T>> QueryAsync<T>(NamecheapConnection connection, string command, Dictionary<string, string> form, System.Func<XElement, T> read, CancellationToken ct) where T : class {
+    public async Task<NamecheapReply<T>> QueryAsync<T>(NamecheapConnection connection, string command, Dictionary<string, string> form, Func<XElement, T> read, CancellationToken ct) where T : class {
         // A timeout or transport fault in the sender surfaces here as
         // NamecheapUnexpectedReplyException, never as a refusal.
         NamecheapResponse response = await _sender.SendAsync(connection, command, form, ct);
@@ -47,7 +47,7 @@ internal sealed class NamecheapCommandRunner {
     }
 
     /// <summary>Carries out a purchase, which leaves the panel owing the date the account runs to.</summary>
-    public async Task<NamecheapReply<NamecheapPurchase>> PurchaseAsync(NamecheapConnection connection, string command, Dictionary<string, string> form, string resultName, string confirmAttribute, System.Func<XElement, System.DateTimeOffset?> readExpiry, CancellationToken ct) {
+    public async Task<NamecheapReply<NamecheapPurchase>> PurchaseAsync(NamecheapConnection connection, string command, Dictionary<string, string> form, string resultName, string confirmAttribute, Func<XElement, DateTimeOffset?> readExpiry, CancellationToken ct) {
         NamecheapResponse response = await _sender.SendAsync(connection, command, form, ct);
         NamecheapFailure? refusal = _answers.RefusalOf(response, command);
         if (refusal is { } failure) {

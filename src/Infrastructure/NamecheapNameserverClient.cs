@@ -1,5 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
+using Hostpanel.Sdk.Plugins.Provisioning;
 using Renrelia.Hostpanel.Plugins.Namecheap.Application.Interfaces;
 using Renrelia.Hostpanel.Plugins.Namecheap.Domain;
 using Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Wire;
@@ -18,7 +19,7 @@ internal sealed class NamecheapNameserverClient : INamecheapNameserverApi {
     private readonly NamecheapCommandRunner _runner;
 
     /// <summary>Creates the nameserver client over a transport that hands out HTTP clients and a logger for the refusals the rule reads.</summary>
-    public NamecheapNameserverClient(global::Hostpanel.Sdk.Plugins.Provisioning.IPanelTransport transport, ILogger logger) {
+    public NamecheapNameserverClient(IPanelTransport transport, ILogger logger) {
         // Each client builds its own sender and answer rule. The logger passed here is the one
         // that receives the refusal and unlisted-error warnings.
         _runner = new NamecheapCommandRunner(new NamecheapRequestSender(transport), new NamecheapAnswers(logger));

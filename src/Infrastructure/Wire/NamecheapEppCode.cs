@@ -20,6 +20,6 @@ internal static class NamecheapEppCode
         // goes out base64'd from its UTF-8 bytes.
         return code.All(char.IsAsciiLetterOrDigit)
             ? code
-            : "base64:" + System.Convert.ToBase64String(Encoding.UTF8.GetBytes(code));
+            : "base64:" + Convert.ToBase64String(Encoding.UTF8.GetBytes(code));
     }
 }

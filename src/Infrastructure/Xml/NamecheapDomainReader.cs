@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml.Linq;
 using Hostpanel.Sdk.Plugins.Enums;
 using Hostpanel.Sdk.Plugins.Registrar;
@@ -80,7 +81,7 @@ internal static class NamecheapDomainReader
     /// empty text read as null.
     /// </summary>
     private static decimal? ReadPrice(string? text) =>
-        decimal.TryParse(text, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out var value)
+        decimal.TryParse(text, NumberStyles.Number, CultureInfo.InvariantCulture, out var value)
         && value > 0
             ? value
             : null;
