@@ -65,7 +65,7 @@ internal sealed class NamecheapApiClient : INamecheapApi
     // The bound is 20 pages of 100, so at most 2,000 listed names are scanned. If the listing has
     // not ended by then, the loop falls through to the throw rather than reporting the domain as
     // absent.
-    for (int page = 1; page <= 20; page++)
+    for (int page = NamecheapPaging.FirstPage; page <= NamecheapPaging.MaxListPages; page++)
     {
       // The full name is also sent as the search term to narrow the listing. The exact comparison
       // below still decides which entry is the domain.
@@ -99,14 +99,14 @@ internal sealed class NamecheapApiClient : INamecheapApi
   {
     // The page size of 100 must match the 100 given to IsLastPage below. If one changes without
     // the other, a full page is misjudged as the last or a short page as not the last.
-    var body = NamecheapForms.List(searchTerm, page, 100);
+    var body = NamecheapForms.List(searchTerm, page, NamecheapPaging.ListPageSize);
     NamecheapResponse reply = await _sender.SendAsync(connection, "namecheap.domains.getList", body, ct);
     if (_answers.RefusalOf(reply, "namecheap.domains.getList") is { } refused)
       return NamecheapReply<NamecheapDomainPage>.Refused(refused);
 
     NamecheapPage<NamecheapDomainSummary> data = NamecheapDomainReader.ReadList(reply.CommandResponse, "namecheap.domains.getList");
     return NamecheapReply<NamecheapDomainPage>.Answered(
-        new NamecheapDomainPage(data.Items, NamecheapAnswers.IsLastPage(data, page, 100)));
+        new NamecheapDomainPage(data.Items, NamecheapAnswers.IsLastPage(data, page, NamecheapPaging.ListPageSize)));
   }
 
   /// <inheritdoc />
@@ -120,7 +120,7 @@ internal sealed class NamecheapApiClient : INamecheapApi
       NamecheapConnection connection, NamecheapDomainName domain, NamecheapTransferStatus status,
       CancellationToken ct)
   {
-    for (int page = 1; page <= 20; page++)
+    for (int page = NamecheapPaging.FirstPage; page <= NamecheapPaging.MaxListPages; page++)
     {
       // The status filter travels in the form, so each call lists transfers at one status only.
       var body = NamecheapForms.TransferList(domain, page, status);
@@ -135,7 +135,7 @@ internal sealed class NamecheapApiClient : INamecheapApi
 
       // IsLastPage is told 100 per page here. That has to agree with the page size the transfer
       // listing actually requests, or the loop stops early or runs to the bound.
-      if (NamecheapAnswers.IsLastPage(data, page, 100))
+      if (NamecheapAnswers.IsLastPage(data, page, NamecheapPaging.ListPageSize))
         return NamecheapReply<string>.Answered(null);
     }
 

@@ -51,9 +51,8 @@ internal sealed class NamecheapRequestSender {
             PluginHttp.EnsureFinalHost(response, requestUri);
             response.EnsureSuccessStatusCode();
 
-            // The body is read whole into memory, capped at 33554432 bytes, which is 32 × 1024 ×
-            // 1024, or 32 MiB.
-            byte[] body = await _http.ReadBoundedAsync(response, 33554432, NamecheapResponseLimit.Deadline, ct);
+            // The body is read whole into memory, capped at NamecheapResponseLimit.Max, or 32 MiB.
+            byte[] body = await _http.ReadBoundedAsync(response, NamecheapResponseLimit.Max, NamecheapResponseLimit.Deadline, ct);
             using var reader = new StreamReader(new MemoryStream(body));
             return NamecheapResponseReader.Read(reader, command);
         } catch (PluginHttpException ex) when (ex.Fault is PluginHttpFault.Timeout or PluginHttpFault.Transport) {

@@ -1,6 +1,7 @@
 using System.Globalization;
 using Renrelia.Hostpanel.Plugins.Namecheap.Domain;
 using Renrelia.Hostpanel.Plugins.Namecheap.Domain.Enums;
+using Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Configuration;
 
 namespace Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Wire;
 
@@ -69,7 +70,7 @@ internal static class NamecheapForms
     {
         // The page size is fixed at 100 for this lookup, and the full name becomes the search
         // term.
-        var fields = List(domain.Full, page, 100);
+        var fields = List(domain.Full, page, NamecheapPaging.ListPageSize);
 
         // This throws before any request is made when the status has no list of its own.
         fields["ListType"] = ListTypeOf(status);
@@ -81,8 +82,8 @@ internal static class NamecheapForms
     public static Dictionary<string, string> Count()
         => new Dictionary<string, string>(StringComparer.Ordinal)
         {
-            ["Page"] = 1.ToString(CultureInfo.InvariantCulture),
-            ["PageSize"] = 10.ToString(CultureInfo.InvariantCulture),
+            ["Page"] = NamecheapPaging.FirstPage.ToString(CultureInfo.InvariantCulture),
+            ["PageSize"] = NamecheapPaging.CountPageSize.ToString(CultureInfo.InvariantCulture),
         };
 
     /// <summary><c>Domains.Create</c>.</summary>
@@ -122,7 +123,7 @@ internal static class NamecheapForms
     {
         var fields = Domain(domain);
         // A transfer always asks for exactly one year, since this method takes no year count.
-        fields["Years"] = 1.ToString(CultureInfo.InvariantCulture);
+        fields["Years"] = NamecheapLimits.TransferYears.ToString(CultureInfo.InvariantCulture);
         // The code always goes through ToWire, so one with any symbol in it arrives as "base64:"
         // plus its encoded form.
         fields["EPPCode"] = NamecheapEppCode.ToWire(eppCode);

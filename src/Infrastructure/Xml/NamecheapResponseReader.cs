@@ -1,6 +1,7 @@
 using System.Xml;
 using System.Xml.Linq;
 using Renrelia.Hostpanel.Plugins.Namecheap.Domain;
+using Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Configuration;
 
 namespace Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Xml;
 
@@ -75,7 +76,7 @@ internal static class NamecheapResponseReader
         // Replies carry no DTD; prohibiting it closes the entity attack surface.
         DtdProcessing = DtdProcessing.Prohibit,
         XmlResolver = null,
-        MaxCharactersInDocument = 32 * 1024 * 1024,
+        MaxCharactersInDocument = NamecheapResponseLimit.Max,
     };
 
     private static string? ReadErrorNumber(XElement root)
