@@ -10,6 +10,7 @@ using Hostpanel.Sdk.Plugins.Results;
 using Renrelia.Hostpanel.Plugins.Namecheap.Application.Interfaces;
 using Renrelia.Hostpanel.Plugins.Namecheap.Domain;
 using Renrelia.Hostpanel.Plugins.Namecheap.Domain.Enums;
+using Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Configuration;
 
 namespace Renrelia.Hostpanel.Plugins.Namecheap.Application;
 
@@ -67,7 +68,7 @@ internal sealed class NamecheapChildNameserverOperations
                             connection,
                             domain,
                             hostName,
-                            current.Require().Addresses.FirstOrDefault() ?? throw new NamecheapUnexpectedReplyException("namecheap.domains.ns.getInfo"),
+                            current.Require().Addresses.FirstOrDefault() ?? throw new NamecheapUnexpectedReplyException(NamecheapCommands.NsGetInfo),
                             address,
                             ct));
             }, ct);

@@ -50,8 +50,8 @@ internal sealed class NamecheapApiClient : INamecheapApi
 
   public Task<NamecheapReply<RegistrarAvailability>> CheckAvailabilityAsync(
       NamecheapConnection connection, NamecheapDomainName domain, CancellationToken ct) =>
-      _runner.QueryAsync(connection, "namecheap.domains.check", NamecheapForms.Check(domain),
-          r => NamecheapDomainReader.ReadAvailability(r, domain.Full, "namecheap.domains.check"),
+      _runner.QueryAsync(connection, NamecheapCommands.Check, NamecheapForms.Check(domain),
+          r => NamecheapDomainReader.ReadAvailability(r, domain.Full, NamecheapCommands.Check),
           ct);
 
   /// <summary>Walks the account's domains until Namecheap has nothing left to offer.</summary>
@@ -90,7 +90,7 @@ internal sealed class NamecheapApiClient : INamecheapApi
 
     // Reaching this point means 20 full pages came back without a last one. That is reported as an
     // unexpected reply, because "not found" is only claimed once the listing has really ended.
-    throw new NamecheapUnexpectedReplyException("namecheap.domains.getList");
+    throw new NamecheapUnexpectedReplyException(NamecheapCommands.GetList);
   }
 
   /// <summary>One page of <c>namecheap.domains.getList</c>.</summary>
@@ -100,11 +100,11 @@ internal sealed class NamecheapApiClient : INamecheapApi
     // The page size of 100 must match the 100 given to IsLastPage below. If one changes without
     // the other, a full page is misjudged as the last or a short page as not the last.
     var body = NamecheapForms.List(searchTerm, page, NamecheapPaging.ListPageSize);
-    NamecheapResponse reply = await _sender.SendAsync(connection, "namecheap.domains.getList", body, ct);
-    if (_answers.RefusalOf(reply, "namecheap.domains.getList") is { } refused)
+    NamecheapResponse reply = await _sender.SendAsync(connection, NamecheapCommands.GetList, body, ct);
+    if (_answers.RefusalOf(reply, NamecheapCommands.GetList) is { } refused)
       return NamecheapReply<NamecheapDomainPage>.Refused(refused);
 
-    NamecheapPage<NamecheapDomainSummary> data = NamecheapDomainReader.ReadList(reply.CommandResponse, "namecheap.domains.getList");
+    NamecheapPage<NamecheapDomainSummary> data = NamecheapDomainReader.ReadList(reply.CommandResponse, NamecheapCommands.GetList);
     return NamecheapReply<NamecheapDomainPage>.Answered(
         new NamecheapDomainPage(data.Items, NamecheapAnswers.IsLastPage(data, page, NamecheapPaging.ListPageSize)));
   }
@@ -124,11 +124,11 @@ internal sealed class NamecheapApiClient : INamecheapApi
     {
       // The status filter travels in the form, so each call lists transfers at one status only.
       var body = NamecheapForms.TransferList(domain, page, status);
-      NamecheapResponse reply = await _sender.SendAsync(connection, "namecheap.domains.transfer.getList", body, ct);
-      if (_answers.RefusalOf(reply, "namecheap.domains.transfer.getList") is { } refused)
+      NamecheapResponse reply = await _sender.SendAsync(connection, NamecheapCommands.TransferGetList, body, ct);
+      if (_answers.RefusalOf(reply, NamecheapCommands.TransferGetList) is { } refused)
         return NamecheapReply<string>.Refused(refused);
 
-      NamecheapPage<string> data = NamecheapDomainReader.ReadTransfers(reply.CommandResponse, "namecheap.domains.transfer.getList");
+      NamecheapPage<string> data = NamecheapDomainReader.ReadTransfers(reply.CommandResponse, NamecheapCommands.TransferGetList);
       string? match = data.Items.FirstOrDefault(name => string.Equals(name, domain.Full, StringComparison.OrdinalIgnoreCase));
       if (match is not null)
         return NamecheapReply<string>.Answered(match);
@@ -139,14 +139,14 @@ internal sealed class NamecheapApiClient : INamecheapApi
         return NamecheapReply<string>.Answered(null);
     }
 
-    throw new NamecheapUnexpectedReplyException("namecheap.domains.transfer.getList");
+    throw new NamecheapUnexpectedReplyException(NamecheapCommands.TransferGetList);
   }
 
   /// <inheritdoc />
   public Task<NamecheapReply<NamecheapDomainInfo>> GetDomainInfoAsync(
       NamecheapConnection connection, NamecheapDomainName domain, CancellationToken ct) =>
-      _runner.QueryAsync(connection, "namecheap.domains.getInfo", NamecheapForms.Domain(domain),
-          r => NamecheapDomainReader.ReadInfo(r, "namecheap.domains.getInfo"), ct);
+      _runner.QueryAsync(connection, NamecheapCommands.GetInfo, NamecheapForms.Domain(domain),
+          r => NamecheapDomainReader.ReadInfo(r, NamecheapCommands.GetInfo), ct);
 
   /// <summary>
   /// Registration reads no expiry from its answer, so the expiry reader always yields null.
@@ -155,9 +155,9 @@ internal sealed class NamecheapApiClient : INamecheapApi
   public Task<NamecheapReply<NamecheapPurchase>> RegisterDomainAsync(
       NamecheapConnection connection, NamecheapDomainName domain, int years, bool whoisPrivacy,
       IReadOnlyList<string> nameservers, NamecheapContactSet contacts, CancellationToken ct)
-      => _runner.PurchaseAsync(connection, "namecheap.domains.create",
+      => _runner.PurchaseAsync(connection, NamecheapCommands.Create,
           NamecheapForms.Register(domain, years, whoisPrivacy, nameservers, contacts),
-          "DomainCreateResult", "Registered", _ => null, ct);
+          NamecheapResults.Register, NamecheapResults.Registered, _ => null, ct);
 
   /// <inheritdoc />
   /// <remarks>
@@ -168,9 +168,9 @@ internal sealed class NamecheapApiClient : INamecheapApi
   public Task<NamecheapReply<NamecheapPurchase>> TransferDomainAsync(
       NamecheapConnection connection, NamecheapDomainName domain, string eppCode, bool whoisPrivacy,
       CancellationToken ct)
-      => _runner.PurchaseAsync(connection, "namecheap.domains.transfer.create",
+      => _runner.PurchaseAsync(connection, NamecheapCommands.TransferCreate,
           NamecheapForms.Transfer(domain, eppCode, whoisPrivacy),
-          "DomainTransferCreateResult", "Transfer", _ => null, ct);
+          NamecheapResults.Transfer, NamecheapResults.Transferred, _ => null, ct);
 
   /// <inheritdoc />
   /// <remarks>
@@ -180,13 +180,13 @@ internal sealed class NamecheapApiClient : INamecheapApi
   /// </remarks>
   public Task<NamecheapReply<NamecheapPurchase>> RenewDomainAsync(
       NamecheapConnection connection, NamecheapDomainName domain, int years, CancellationToken ct) =>
-      _runner.PurchaseAsync(connection, "namecheap.domains.renew", NamecheapForms.Renew(domain, years),
-          "DomainRenewResult", "Renew", NamecheapDomainReader.ReadRenewedExpiry, ct);
+      _runner.PurchaseAsync(connection, NamecheapCommands.Renew, NamecheapForms.Renew(domain, years),
+          NamecheapResults.Renew, NamecheapResults.Renewed, NamecheapDomainReader.ReadRenewedExpiry, ct);
 
   public Task<NamecheapReply> SetRegistrarLockAsync(NamecheapConnection connection,
       NamecheapDomainName domain, bool locked, CancellationToken ct) =>
-      _runner.ChangeAsync(connection, "namecheap.domains.setRegistrarLock",
-          NamecheapForms.RegistrarLock(domain, locked), "DomainSetRegistrarLockResult", "IsSuccess", ct);
+      _runner.ChangeAsync(connection, NamecheapCommands.SetRegistrarLock,
+          NamecheapForms.RegistrarLock(domain, locked), NamecheapResults.Lock, NamecheapResults.Success, ct);
 
   /// <inheritdoc />
   /// <remarks>WhoisGuard is switched through two commands that differ only in their name,
@@ -197,79 +197,79 @@ internal sealed class NamecheapApiClient : INamecheapApi
   {
     // The command and its result element are chosen from the same flag and must stay paired.
     // Reading enable's answer under the disable element, or the reverse, would find no result.
-    string command = enabled ? "namecheap.whoisguard.enable" : "namecheap.whoisguard.disable";
-    string result = enabled ? "WhoisguardEnableResult" : "WhoisguardDisableResult";
+    string command = enabled ? NamecheapCommands.PrivacyEnable : NamecheapCommands.PrivacyDisable;
+    string result = enabled ? NamecheapResults.PrivacyEnable : NamecheapResults.PrivacyDisable;
     return _runner.ChangeAsync(connection, command,
-        NamecheapForms.Privacy(privacyId, enabled, forwardToEmail), result, "IsSuccess", ct);
+        NamecheapForms.Privacy(privacyId, enabled, forwardToEmail), result, NamecheapResults.Success, ct);
   }
 
   public Task<NamecheapReply<RegistrarContact>> GetContactAsync(NamecheapConnection connection,
       NamecheapDomainName domain, CancellationToken ct) =>
-      _runner.QueryAsync(connection, "namecheap.domains.getContacts", NamecheapForms.Domain(domain),
-          r => NamecheapContactReader.ReadRegistrant(r, "namecheap.domains.getContacts"), ct);
+      _runner.QueryAsync(connection, NamecheapCommands.GetContacts, NamecheapForms.Domain(domain),
+          r => NamecheapContactReader.ReadRegistrant(r, NamecheapCommands.GetContacts), ct);
 
   /// <inheritdoc />
   public Task<NamecheapReply> SetContactAsync(NamecheapConnection connection,
       NamecheapDomainName domain, NamecheapContactSet contacts, CancellationToken ct) =>
-      _runner.ChangeAsync(connection, "namecheap.domains.setContacts",
-          NamecheapForms.Contact(domain, contacts), "DomainSetContactResult", "IsSuccess", ct);
+      _runner.ChangeAsync(connection, NamecheapCommands.SetContacts,
+          NamecheapForms.Contact(domain, contacts), NamecheapResults.Contact, NamecheapResults.Success, ct);
 
   public Task<NamecheapReply<IReadOnlyList<string>>> GetNameserversAsync(
       NamecheapConnection connection, NamecheapDomainName domain, CancellationToken ct) =>
-      _runner.QueryAsync(connection, "namecheap.domains.dns.getList", NamecheapForms.Split(domain),
-          r => NamecheapDnsReader.ReadNameservers(r, "namecheap.domains.dns.getList"), ct);
+      _runner.QueryAsync(connection, NamecheapCommands.DnsGetList, NamecheapForms.Split(domain),
+          r => NamecheapDnsReader.ReadNameservers(r, NamecheapCommands.DnsGetList), ct);
 
   public Task<NamecheapReply> SetNameserversAsync(
       NamecheapConnection connection, NamecheapDomainName domain,
       IReadOnlyList<string> nameservers, CancellationToken ct) =>
-      _runner.ChangeAsync(connection, "namecheap.domains.dns.setCustom",
-          NamecheapForms.Nameservers(domain, nameservers), "DomainDNSSetCustomResult", "Updated", ct);
+      _runner.ChangeAsync(connection, NamecheapCommands.DnsSetCustom,
+          NamecheapForms.Nameservers(domain, nameservers), NamecheapResults.CustomNameserver, NamecheapResults.Updated, ct);
 
   public Task<NamecheapReply> UseDefaultNameserversAsync(
       NamecheapConnection connection, NamecheapDomainName domain, CancellationToken ct) =>
-      _runner.ChangeAsync(connection, "namecheap.domains.dns.setDefault",
-          NamecheapForms.Split(domain), "DomainDNSSetDefaultResult", "Updated", ct);
+      _runner.ChangeAsync(connection, NamecheapCommands.DnsSetDefault,
+          NamecheapForms.Split(domain), NamecheapResults.DefaultNameserver, NamecheapResults.Updated, ct);
 
   public Task<NamecheapReply<NamecheapDnsZone>> GetHostsAsync(
       NamecheapConnection connection, NamecheapDomainName domain, CancellationToken ct) =>
-      _runner.QueryAsync(connection, "namecheap.domains.dns.getHosts", NamecheapForms.Split(domain),
-          r => NamecheapDnsReader.ReadHosts(r, "namecheap.domains.dns.getHosts"), ct);
+      _runner.QueryAsync(connection, NamecheapCommands.DnsGetHosts, NamecheapForms.Split(domain),
+          r => NamecheapDnsReader.ReadHosts(r, NamecheapCommands.DnsGetHosts), ct);
 
   public Task<NamecheapReply> SetHostsAsync(NamecheapConnection connection,
       NamecheapDomainName domain, NamecheapDnsZone zone, CancellationToken ct) =>
-      _runner.ChangeAsync(connection, "namecheap.domains.dns.setHosts", NamecheapForms.Hosts(domain, zone),
-          "DomainDNSSetHostsResult", "IsSuccess", ct);
+      _runner.ChangeAsync(connection, NamecheapCommands.DnsSetHosts, NamecheapForms.Hosts(domain, zone),
+          NamecheapResults.Hosts, NamecheapResults.Success, ct);
 
   public Task<NamecheapReply<IReadOnlyList<NamecheapEmailForward>>> GetEmailForwardsAsync(
       NamecheapConnection connection, NamecheapDomainName domain, CancellationToken ct) =>
-      _runner.QueryAsync(connection, "namecheap.domains.dns.getEmailForwarding", NamecheapForms.Domain(domain),
-          r => NamecheapDnsReader.ReadForwards(r, "namecheap.domains.dns.getEmailForwarding"), ct);
+      _runner.QueryAsync(connection, NamecheapCommands.DnsGetEmailForwarding, NamecheapForms.Domain(domain),
+          r => NamecheapDnsReader.ReadForwards(r, NamecheapCommands.DnsGetEmailForwarding), ct);
 
   public Task<NamecheapReply> SetEmailForwardsAsync(NamecheapConnection connection,
       NamecheapDomainName domain, IReadOnlyList<NamecheapEmailForward> forwards, CancellationToken ct) =>
-      _runner.ChangeAsync(connection, "namecheap.domains.dns.setEmailForwarding",
-          NamecheapForms.EmailForwards(domain, forwards), "DomainEmailForwardingResult", "IsSuccess", ct);
+      _runner.ChangeAsync(connection, NamecheapCommands.DnsSetEmailForwarding,
+          NamecheapForms.EmailForwards(domain, forwards), NamecheapResults.Forwarding, NamecheapResults.Success, ct);
 
   public Task<NamecheapReply<IReadOnlyList<RegistrarTldPricing>>> GetPricingAsync(
       NamecheapConnection connection, CancellationToken ct) =>
-      _runner.QueryAsync(connection, "namecheap.users.getPricing", NamecheapForms.Pricing(),
-          r => NamecheapPricingReader.Read(r, "namecheap.users.getPricing"), ct);
+      _runner.QueryAsync(connection, NamecheapCommands.GetPricing, NamecheapForms.Pricing(),
+          r => NamecheapPricingReader.Read(r, NamecheapCommands.GetPricing), ct);
 
   public async Task<NamecheapReply<NamecheapAccountSummary>> GetAccountSummaryAsync(
       NamecheapConnection connection, CancellationToken ct)
   {
     // The count form asks for the listing only to read its reported total. The items on the page
     // are not used.
-    NamecheapResponse reply = await _sender.SendAsync(connection, "namecheap.domains.getList",
+    NamecheapResponse reply = await _sender.SendAsync(connection, NamecheapCommands.GetList,
         NamecheapForms.Count(), ct);
-    if (_answers.RefusalOf(reply, "namecheap.domains.getList") is { } refused)
+    if (_answers.RefusalOf(reply, NamecheapCommands.GetList) is { } refused)
       return NamecheapReply<NamecheapAccountSummary>.Refused(refused);
 
     NamecheapPage<NamecheapDomainSummary> data =
-        NamecheapDomainReader.ReadList(reply.CommandResponse, "namecheap.domains.getList");
+        NamecheapDomainReader.ReadList(reply.CommandResponse, NamecheapCommands.GetList);
     // The count is the total the reply reports; a reply without one cannot answer at all.
     if (data.TotalItems is not { } total)
-      throw new NamecheapUnexpectedReplyException("namecheap.domains.getList");
+      throw new NamecheapUnexpectedReplyException(NamecheapCommands.GetList);
 
     // The total is the account-wide count from the reply, not the number of items on the page.
     return NamecheapReply<NamecheapAccountSummary>.Answered(new NamecheapAccountSummary(total));
@@ -278,12 +278,12 @@ internal sealed class NamecheapApiClient : INamecheapApi
   /// <inheritdoc />
   public Task<NamecheapReply<NamecheapPurchase>> ReactivateDomainAsync(
       NamecheapConnection connection, NamecheapDomainName domain, CancellationToken ct) =>
-      _runner.PurchaseAsync(connection, "namecheap.domains.reactivate",
-          NamecheapForms.Reactivate(domain), "DomainReactivateResult", "IsSuccess", _ => null, ct);
+      _runner.PurchaseAsync(connection, NamecheapCommands.Reactivate,
+          NamecheapForms.Reactivate(domain), NamecheapResults.Reactivate, NamecheapResults.Success, _ => null, ct);
 
   /// <summary>The account's balances.</summary>
   public Task<NamecheapReply<NamecheapBalance>> GetBalanceAsync(
       NamecheapConnection connection, CancellationToken ct) =>
-      _runner.QueryAsync(connection, "namecheap.users.getBalances", new Dictionary<string, string>(StringComparer.Ordinal),
-          r => NamecheapBalanceReader.Read(r, "namecheap.users.getBalances"), ct);
+      _runner.QueryAsync(connection, NamecheapCommands.GetBalances, new Dictionary<string, string>(StringComparer.Ordinal),
+          r => NamecheapBalanceReader.Read(r, NamecheapCommands.GetBalances), ct);
 }

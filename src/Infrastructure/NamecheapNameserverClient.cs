@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Hostpanel.Sdk.Plugins.Provisioning;
 using Renrelia.Hostpanel.Plugins.Namecheap.Application.Interfaces;
 using Renrelia.Hostpanel.Plugins.Namecheap.Domain;
+using Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Configuration;
 using Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Wire;
 using Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Xml;
 using Microsoft.Extensions.Logging;
@@ -26,14 +27,14 @@ internal sealed class NamecheapNameserverClient : INamecheapNameserverApi {
     }
 
     /// <inheritdoc />
-    public Task<NamecheapReply<NamecheapChildNameserver>> GetAsync(NamecheapConnection connection, NamecheapDomainName domain, string hostName, CancellationToken ct) => _runner.QueryAsync(connection, "namecheap.domains.ns.getInfo", NamecheapForms.ChildNameserver(domain, hostName), response => NamecheapNameserverReader.ReadInfo(response, hostName, "namecheap.domains.ns.getInfo"), ct);
+    public Task<NamecheapReply<NamecheapChildNameserver>> GetAsync(NamecheapConnection connection, NamecheapDomainName domain, string hostName, CancellationToken ct) => _runner.QueryAsync(connection, NamecheapCommands.NsGetInfo, NamecheapForms.ChildNameserver(domain, hostName), response => NamecheapNameserverReader.ReadInfo(response, hostName, NamecheapCommands.NsGetInfo), ct);
 
     /// <inheritdoc />
-    public Task<NamecheapReply> CreateAsync(NamecheapConnection connection, NamecheapDomainName domain, string hostName, string address, CancellationToken ct) => _runner.ChangeAsync(connection, "namecheap.domains.ns.create", NamecheapForms.ChildNameserverCreate(domain, hostName, address), "DomainNSCreateResult", "IsSuccess", ct);
+    public Task<NamecheapReply> CreateAsync(NamecheapConnection connection, NamecheapDomainName domain, string hostName, string address, CancellationToken ct) => _runner.ChangeAsync(connection, NamecheapCommands.NsCreate, NamecheapForms.ChildNameserverCreate(domain, hostName, address), NamecheapResults.NsCreate, NamecheapResults.Success, ct);
 
     /// <inheritdoc />
-    public Task<NamecheapReply> UpdateAsync(NamecheapConnection connection, NamecheapDomainName domain, string hostName, string oldAddress, string address, CancellationToken ct) => _runner.ChangeAsync(connection, "namecheap.domains.ns.update", NamecheapForms.ChildNameserverUpdate(domain, hostName, oldAddress, address), "DomainNSUpdateResult", "IsSuccess", ct);
+    public Task<NamecheapReply> UpdateAsync(NamecheapConnection connection, NamecheapDomainName domain, string hostName, string oldAddress, string address, CancellationToken ct) => _runner.ChangeAsync(connection, NamecheapCommands.NsUpdate, NamecheapForms.ChildNameserverUpdate(domain, hostName, oldAddress, address), NamecheapResults.NsUpdate, NamecheapResults.Success, ct);
 
     /// <inheritdoc />
-    public Task<NamecheapReply> DeleteAsync(NamecheapConnection connection, NamecheapDomainName domain, string hostName, CancellationToken ct) => _runner.ChangeAsync(connection, "namecheap.domains.ns.delete", NamecheapForms.ChildNameserver(domain, hostName), "DomainNSDeleteResult", "IsSuccess", ct);
+    public Task<NamecheapReply> DeleteAsync(NamecheapConnection connection, NamecheapDomainName domain, string hostName, CancellationToken ct) => _runner.ChangeAsync(connection, NamecheapCommands.NsDelete, NamecheapForms.ChildNameserver(domain, hostName), NamecheapResults.NsDelete, NamecheapResults.Success, ct);
 }

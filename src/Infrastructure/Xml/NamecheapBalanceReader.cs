@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Xml.Linq;
 using Renrelia.Hostpanel.Plugins.Namecheap.Domain;
+using Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Configuration;
 
 namespace Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Xml;
 
@@ -9,7 +10,7 @@ namespace Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Xml;
 internal static class NamecheapBalanceReader {
     /// <summary>Reads the one figure the balance is — its currency and its available amount — out of <c>UserGetBalances</c>'s result.</summary>
     public static NamecheapBalance Read(XElement response, string command) {
-        XElement result = NamecheapXml.Child(response, "UserGetBalancesResult") ?? throw new NamecheapUnexpectedReplyException(command);
+        XElement result = NamecheapXml.Child(response, NamecheapResults.Balances) ?? throw new NamecheapUnexpectedReplyException(command);
         var currency = NamecheapXml.Attr(result, "Currency");
         // Parsing uses the invariant culture with NumberStyles.Number, so "1,234.50" reads as
         // 1234.50, while a blank currency or an unparsable amount throws.

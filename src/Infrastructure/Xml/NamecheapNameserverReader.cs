@@ -1,5 +1,6 @@
 using System.Xml.Linq;
 using Renrelia.Hostpanel.Plugins.Namecheap.Domain;
+using Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Configuration;
 
 namespace Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Xml;
 
@@ -15,7 +16,7 @@ internal static class NamecheapNameserverReader
     /// </summary>
     public static NamecheapChildNameserver ReadInfo(XElement response, string hostName, string command)
     {
-        var ip = response.Child("DomainNSInfoResult")
+        var ip = response.Child(NamecheapResults.NsInfo)
             ?? throw new NamecheapUnexpectedReplyException(command);
         var addresses = new List<string>();
         var attribute = ip.Attr("IP");
