@@ -31,11 +31,11 @@ internal sealed class NamecheapRequestSender {
         // caller key with the same name is overwritten. UserName always repeats ApiUser. The
         // ordinal comparer keeps keys that differ only in case apart.
         var fields = new Dictionary<string, string>(parameters, StringComparer.Ordinal) {
-            ["ApiUser"] = connection.ApiUser,
-            ["ApiKey"] = connection.ApiKey,
-            ["UserName"] = connection.ApiUser,
-            ["ClientIp"] = connection.ClientIp,
-            ["Command"] = command
+            [NamecheapFields.ApiUser] = connection.ApiUser,
+            [NamecheapFields.ApiKey] = connection.ApiKey,
+            [NamecheapFields.UserName] = connection.ApiUser,
+            [NamecheapFields.ClientIp] = connection.ClientIp,
+            [NamecheapFields.Command] = command
         };
 
         // The command is escaped for the query string and also travels unescaped in the form body.

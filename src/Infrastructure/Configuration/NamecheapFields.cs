@@ -95,7 +95,7 @@ internal static class NamecheapFields
     // Nameserver list separator.
     public const string NameserverSeparator = ",";
 
-    // DNS-zone base64 value prefix.
+    // EPP-code base64 value prefix.
     public const string Base64Prefix = "base64:";
 
     // Contact-role prefixes.

@@ -1,5 +1,6 @@
 using Hostpanel.Sdk.Plugins.Registrar;
 using Renrelia.Hostpanel.Plugins.Namecheap.Domain;
+using Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Configuration;
 
 namespace Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Wire;
 
@@ -13,11 +14,11 @@ internal static class NamecheapContactForm
     // prefix the create command stamps on them.
     public static void Add(IDictionary<string, string> form, NamecheapContactSet contacts)
     {
-        AddRole(form, "Registrant", contacts.Registrant);
-        AddRole(form, "Tech", contacts.Tech);
-        AddRole(form, "Admin", contacts.Admin);
+        AddRole(form, NamecheapFields.RegistrantRole, contacts.Registrant);
+        AddRole(form, NamecheapFields.TechRole, contacts.Tech);
+        AddRole(form, NamecheapFields.AdminRole, contacts.Admin);
         // The Billing contact is written under the AuxBilling prefix.
-        AddRole(form, "AuxBilling", contacts.Billing);
+        AddRole(form, NamecheapFields.BillingRole, contacts.Billing);
     }
 
     /// <summary>
@@ -27,16 +28,16 @@ internal static class NamecheapContactForm
     /// </summary>
     private static void AddRole(IDictionary<string, string> form, string role, RegistrarContact contact)
     {
-        form[role + "FirstName"] = contact.FirstName;
-        form[role + "LastName"] = contact.LastName;
-        form[role + "OrganizationName"] = contact.Organization ?? string.Empty;
-        form[role + "EmailAddress"] = contact.Email;
-        form[role + "Phone"] = contact.Phone;
-        form[role + "Address1"] = contact.Address1;
-        form[role + "Address2"] = contact.Address2 ?? string.Empty;
-        form[role + "City"] = contact.City;
-        form[role + "StateProvince"] = contact.State;
-        form[role + "PostalCode"] = contact.PostalCode;
-        form[role + "Country"] = contact.Country;
+        form[role + NamecheapFields.ContactFirstName] = contact.FirstName;
+        form[role + NamecheapFields.ContactLastName] = contact.LastName;
+        form[role + NamecheapFields.ContactOrganization] = contact.Organization ?? string.Empty;
+        form[role + NamecheapFields.ContactEmail] = contact.Email;
+        form[role + NamecheapFields.ContactPhone] = contact.Phone;
+        form[role + NamecheapFields.ContactAddress1] = contact.Address1;
+        form[role + NamecheapFields.ContactAddress2] = contact.Address2 ?? string.Empty;
+        form[role + NamecheapFields.ContactCity] = contact.City;
+        form[role + NamecheapFields.ContactState] = contact.State;
+        form[role + NamecheapFields.ContactPostalCode] = contact.PostalCode;
+        form[role + NamecheapFields.ContactCountry] = contact.Country;
     }
 }

@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text;
+using Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Configuration;
 
 namespace Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Wire;
 
@@ -20,6 +21,6 @@ internal static class NamecheapEppCode
         // goes out base64'd from its UTF-8 bytes.
         return code.All(char.IsAsciiLetterOrDigit)
             ? code
-            : "base64:" + Convert.ToBase64String(Encoding.UTF8.GetBytes(code));
+            : NamecheapFields.Base64Prefix + Convert.ToBase64String(Encoding.UTF8.GetBytes(code));
     }
 }

@@ -24,22 +24,22 @@ internal static class NamecheapForms
     public static Dictionary<string, string> Domain(NamecheapDomainName domain)
         => new Dictionary<string, string>(StringComparer.Ordinal)
         {
-            ["DomainName"] = domain.Full,
+            [NamecheapFields.DomainName] = domain.Full,
         };
 
     /// <summary>The SLD/TLD pair, which is what the dns and nameserver commands want instead.</summary>
     public static Dictionary<string, string> Split(NamecheapDomainName domain)
         => new Dictionary<string, string>(StringComparer.Ordinal)
         {
-            ["SLD"] = domain.Label,
-            ["TLD"] = domain.Tld,
+            [NamecheapFields.Sld] = domain.Label,
+            [NamecheapFields.Tld] = domain.Tld,
         };
 
     /// <summary><c>DomainList</c> — the check wants it in the form list.</summary>
     public static Dictionary<string, string> Check(NamecheapDomainName domain)
         => new Dictionary<string, string>(StringComparer.Ordinal)
         {
-            ["DomainList"] = domain.Full,
+            [NamecheapFields.DomainList] = domain.Full,
         };
 
     /// <summary>Domain getList, with its only filter a substring of the name asked for.</summary>
@@ -49,14 +49,14 @@ internal static class NamecheapForms
         // they are, formatted in the invariant culture whatever the thread's culture is.
         var fields = new Dictionary<string, string>(StringComparer.Ordinal)
         {
-            ["Page"] = page.ToString(CultureInfo.InvariantCulture),
-            ["PageSize"] = pageSize.ToString(CultureInfo.InvariantCulture),
+            [NamecheapFields.Page] = page.ToString(CultureInfo.InvariantCulture),
+            [NamecheapFields.PageSize] = pageSize.ToString(CultureInfo.InvariantCulture),
         };
 
         // Empty and absent are the same thing to the command.
         if (!string.IsNullOrEmpty(searchTerm))
         {
-            fields["SearchTerm"] = searchTerm;
+            fields[NamecheapFields.SearchTerm] = searchTerm;
         }
 
         return fields;
@@ -73,7 +73,7 @@ internal static class NamecheapForms
         var fields = List(domain.Full, page, NamecheapPaging.ListPageSize);
 
         // This throws before any request is made when the status has no list of its own.
-        fields["ListType"] = ListTypeOf(status);
+        fields[NamecheapFields.ListType] = ListTypeOf(status);
 
         return fields;
     }
@@ -82,8 +82,8 @@ internal static class NamecheapForms
     public static Dictionary<string, string> Count()
         => new Dictionary<string, string>(StringComparer.Ordinal)
         {
-            ["Page"] = NamecheapPaging.FirstPage.ToString(CultureInfo.InvariantCulture),
-            ["PageSize"] = NamecheapPaging.CountPageSize.ToString(CultureInfo.InvariantCulture),
+            [NamecheapFields.Page] = NamecheapPaging.FirstPage.ToString(CultureInfo.InvariantCulture),
+            [NamecheapFields.PageSize] = NamecheapPaging.CountPageSize.ToString(CultureInfo.InvariantCulture),
         };
 
     /// <summary><c>Domains.Create</c>.</summary>
@@ -95,19 +95,19 @@ internal static class NamecheapForms
         NamecheapContactSet contacts)
     {
         var fields = Domain(domain);
-        fields["Years"] = years.ToString(CultureInfo.InvariantCulture);
+        fields[NamecheapFields.Years] = years.ToString(CultureInfo.InvariantCulture);
 
         // Both spellings: adding the privacy service and turning it on are two
         // separate fields on the wire.
-        fields["AddFreeWhoisguard"] = YesNo(whoisPrivacy);
-        fields["WGEnabled"] = YesNo(whoisPrivacy);
+        fields[NamecheapFields.AddFreeWhoisguard] = YesNo(whoisPrivacy);
+        fields[NamecheapFields.WgEnabled] = YesNo(whoisPrivacy);
 
         // Omitted rather than empty when there are none.
         if (nameservers.Count > 0)
         {
             // Joined in the order given, with no spaces, e.g. two servers become
             // "ns1.example.com,ns2.example.com".
-            fields["Nameservers"] = string.Join(",", nameservers);
+            fields[NamecheapFields.Nameservers] = string.Join(NamecheapFields.NameserverSeparator, nameservers);
         }
 
         NamecheapContactForm.Add(fields, contacts);
@@ -123,12 +123,12 @@ internal static class NamecheapForms
     {
         var fields = Domain(domain);
         // A transfer always asks for exactly one year, since this method takes no year count.
-        fields["Years"] = NamecheapLimits.TransferYears.ToString(CultureInfo.InvariantCulture);
+        fields[NamecheapFields.Years] = NamecheapLimits.TransferYears.ToString(CultureInfo.InvariantCulture);
         // The code always goes through ToWire, so one with any symbol in it arrives as "base64:"
         // plus its encoded form.
-        fields["EPPCode"] = NamecheapEppCode.ToWire(eppCode);
-        fields["AddFreeWhoisguard"] = YesNo(whoisPrivacy);
-        fields["WGenable"] = YesNo(whoisPrivacy);
+        fields[NamecheapFields.EppCode] = NamecheapEppCode.ToWire(eppCode);
+        fields[NamecheapFields.AddFreeWhoisguard] = YesNo(whoisPrivacy);
+        fields[NamecheapFields.WgEnable] = YesNo(whoisPrivacy);
 
         return fields;
     }
@@ -137,7 +137,7 @@ internal static class NamecheapForms
     public static Dictionary<string, string> Renew(NamecheapDomainName domain, int years)
     {
         var fields = Domain(domain);
-        fields["Years"] = years.ToString(CultureInfo.InvariantCulture);
+        fields[NamecheapFields.Years] = years.ToString(CultureInfo.InvariantCulture);
 
         return fields;
     }
@@ -148,7 +148,7 @@ internal static class NamecheapForms
         bool locked)
     {
         var fields = Domain(domain);
-        fields["LockAction"] = locked ? "LOCK" : "UNLOCK";
+        fields[NamecheapFields.LockAction] = locked ? NamecheapFields.Lock : NamecheapFields.Unlock;
 
         return fields;
     }
@@ -161,14 +161,14 @@ internal static class NamecheapForms
     {
         var fields = new Dictionary<string, string>(StringComparer.Ordinal)
         {
-            ["WhoisguardID"] = privacyId,
+            [NamecheapFields.WhoisguardId] = privacyId,
         };
 
         if (enabled)
         {
             // When privacy is enabled with no address, the field is still sent, as an empty value,
             // rather than left out.
-            fields["ForwardedToEmail"] = forwardToEmail ?? string.Empty;
+            fields[NamecheapFields.ForwardedToEmail] = forwardToEmail ?? string.Empty;
         }
 
         return fields;
@@ -193,7 +193,7 @@ internal static class NamecheapForms
         var fields = Split(domain);
         // Unlike Register, an empty list is not omitted here: it sends Nameservers with an empty
         // value.
-        fields["Nameservers"] = string.Join(",", nameservers);
+        fields[NamecheapFields.Nameservers] = string.Join(NamecheapFields.NameserverSeparator, nameservers);
 
         return fields;
     }
@@ -208,7 +208,7 @@ internal static class NamecheapForms
         // Sent only when the zone names one.
         if (zone.EmailType is { } emailType)
         {
-            fields["EmailType"] = emailType;
+            fields[NamecheapFields.EmailType] = emailType;
         }
 
         // Each host adds four fields, or five for an MX that has a preference. The third host, for
@@ -218,15 +218,15 @@ internal static class NamecheapForms
         {
             var host = zone.Hosts[index];
 
-            fields[Numbered("HostName", index)] = host.Name;
-            fields[Numbered("RecordType", index)] = host.Type;
-            fields[Numbered("Address", index)] = host.Address;
-            fields[Numbered("TTL", index)] = host.Ttl.ToString(CultureInfo.InvariantCulture);
+            fields[Numbered(NamecheapFields.HostNamePrefix, index)] = host.Name;
+            fields[Numbered(NamecheapFields.RecordTypePrefix, index)] = host.Type;
+            fields[Numbered(NamecheapFields.AddressPrefix, index)] = host.Address;
+            fields[Numbered(NamecheapFields.TtlPrefix, index)] = host.Ttl.ToString(CultureInfo.InvariantCulture);
 
             // Only ever sent for MX records that carry a preference.
             if (host.IsMx && host.MxPref is { } preference)
             {
-                fields[Numbered("MXPref", index)] = preference.ToString(CultureInfo.InvariantCulture);
+                fields[Numbered(NamecheapFields.MxPrefPrefix, index)] = preference.ToString(CultureInfo.InvariantCulture);
             }
         }
 
@@ -247,8 +247,8 @@ internal static class NamecheapForms
         // sends the name alone.
         for (var index = 0; index < forwards.Count; index++)
         {
-            fields[Numbered("MailBox", index)] = forwards[index].Mailbox;
-            fields[Numbered("ForwardTo", index)] = forwards[index].ForwardTo;
+            fields[Numbered(NamecheapFields.MailBoxPrefix, index)] = forwards[index].Mailbox;
+            fields[Numbered(NamecheapFields.ForwardToPrefix, index)] = forwards[index].ForwardTo;
         }
 
         return fields;
@@ -258,11 +258,11 @@ internal static class NamecheapForms
     public static Dictionary<string, string> Pricing()
         => new Dictionary<string, string>(StringComparer.Ordinal)
         {
-            ["ProductType"] = "DOMAIN",
+            [NamecheapFields.ProductType] = NamecheapFields.DomainProduct,
         };
 
     private static string YesNo(bool on)
-        => on ? "yes" : "no";
+        => on ? NamecheapFields.Yes : NamecheapFields.No;
 
     /// <summary>
     /// Index 0 becomes suffix 1, e.g. Numbered("TTL", 0) gives "TTL1", and index 9 gives "TTL10".
@@ -275,8 +275,8 @@ internal static class NamecheapForms
     private static string ListTypeOf(NamecheapTransferStatus status)
         => status switch
         {
-            NamecheapTransferStatus.InProgress => "INPROGRESS",
-            NamecheapTransferStatus.Cancelled => "CANCELLED",
+            NamecheapTransferStatus.InProgress => NamecheapFields.ListInProgress,
+            NamecheapTransferStatus.Cancelled => NamecheapFields.ListCancelled,
             _ => throw new ArgumentOutOfRangeException(nameof(status), status, "Not a kind of transfer list."),
         };
 
@@ -291,7 +291,7 @@ internal static class NamecheapForms
     {
         // Child nameserver commands use the SLD/TLD pair, not DomainName.
         var fields = Split(domain);
-        fields["Nameserver"] = hostName;
+        fields[NamecheapFields.Nameserver] = hostName;
 
         return fields;
     }
@@ -303,7 +303,7 @@ internal static class NamecheapForms
         string address)
     {
         var fields = ChildNameserver(domain, hostName);
-        fields["IP"] = address;
+        fields[NamecheapFields.Ip] = address;
 
         return fields;
     }
@@ -318,7 +318,7 @@ internal static class NamecheapForms
         // Update builds on Create, so it carries SLD, TLD, Nameserver and the new address as IP,
         // with the previous one added as OldIP.
         var fields = ChildNameserverCreate(domain, hostName, address);
-        fields["OldIP"] = oldAddress;
+        fields[NamecheapFields.OldIp] = oldAddress;
 
         return fields;
     }
