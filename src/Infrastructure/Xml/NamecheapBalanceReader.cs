@@ -11,11 +11,11 @@ internal static class NamecheapBalanceReader {
     /// <summary>Reads the one figure the balance is — its currency and its available amount — out of <c>UserGetBalances</c>'s result.</summary>
     public static NamecheapBalance Read(XElement response, string command) {
         XElement result = NamecheapXml.Child(response, NamecheapResults.Balances) ?? throw new NamecheapUnexpectedReplyException(command);
-        var currency = NamecheapXml.Attr(result, "Currency");
+        var currency = NamecheapXml.Attr(result, NamecheapAttributes.Currency);
         // Parsing uses the invariant culture with NumberStyles.Number, so "1,234.50" reads as
         // 1234.50, while a blank currency or an unparsable amount throws.
         if (string.IsNullOrWhiteSpace(currency)
-            || !decimal.TryParse(NamecheapXml.Attr(result, "AvailableBalance"), NumberStyles.Number, CultureInfo.InvariantCulture, out var amount)) {
+            || !decimal.TryParse(NamecheapXml.Attr(result, NamecheapAttributes.AvailableBalance), NumberStyles.Number, CultureInfo.InvariantCulture, out var amount)) {
             throw new NamecheapUnexpectedReplyException(command);
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using Renrelia.Hostpanel.Plugins.Namecheap.Domain;
+using Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Configuration;
 
 namespace Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Xml;
 
@@ -34,19 +35,19 @@ internal static class NamecheapDnsReader {
 
         // A record without a time to live is not an answer the zone can be read from.
         var hosts = NamecheapXml.Children(result, HostEntry).Select(entry => new NamecheapDnsHost(
-            NamecheapXml.Attr(entry, "HostId"),
-            NamecheapXml.Attr(entry, "Name") ?? string.Empty,
-            NamecheapXml.Attr(entry, "Type") ?? string.Empty,
-            NamecheapXml.Attr(entry, "Address") ?? string.Empty,
-            NamecheapXml.ToInt(NamecheapXml.Attr(entry, "TTL")) ?? throw new NamecheapUnexpectedReplyException(command),
-            NamecheapXml.ToInt(NamecheapXml.Attr(entry, "MXPref")))).ToList();
+            NamecheapXml.Attr(entry, NamecheapAttributes.HostId),
+            NamecheapXml.Attr(entry, NamecheapAttributes.Name) ?? string.Empty,
+            NamecheapXml.Attr(entry, NamecheapAttributes.Type) ?? string.Empty,
+            NamecheapXml.Attr(entry, NamecheapAttributes.Address) ?? string.Empty,
+            NamecheapXml.ToInt(NamecheapXml.Attr(entry, NamecheapAttributes.Ttl)) ?? throw new NamecheapUnexpectedReplyException(command),
+            NamecheapXml.ToInt(NamecheapXml.Attr(entry, NamecheapAttributes.MxPref)))).ToList();
 
         // An email type that is empty or only whitespace is read as none.
         var usesProvider = NamecheapXml.Attr(result, "EmailType")?.Trim();
         // Records keep answer order. A missing Name, Type or Address becomes empty, HostId may be
         // null, and MXPref is null when absent.
         return new NamecheapDnsZone(
-            NamecheapXml.IsTrue(NamecheapXml.Attr(result, "IsUsingOurDNS")),
+            NamecheapXml.IsTrue(NamecheapXml.Attr(result, NamecheapAttributes.IsUsingOurDns)),
             string.IsNullOrEmpty(usesProvider) ? null : usesProvider,
             hosts);
     }
@@ -63,8 +64,8 @@ internal static class NamecheapDnsReader {
         // Both are trimmed before the empty check, so a whitespace-only value drops the entry.
         return NamecheapXml.Children(result, ForwardEntry)
             .Select(entry => new NamecheapEmailForward(
-                NamecheapXml.Attr(entry, "mailbox")?.Trim() ?? string.Empty,
-                NamecheapXml.Attr(entry, "ForwardTo")?.Trim() ?? NamecheapXml.Text(entry)))
+                NamecheapXml.Attr(entry, NamecheapAttributes.Mailbox)?.Trim() ?? string.Empty,
+                NamecheapXml.Attr(entry, NamecheapAttributes.ForwardTo)?.Trim() ?? NamecheapXml.Text(entry)))
             .Where(rule => rule.Mailbox.Length > 0 && rule.ForwardTo.Length > 0)
             .ToList();
     }

@@ -4,6 +4,7 @@ using Hostpanel.Sdk.Plugins.Enums;
 using Hostpanel.Sdk.Plugins.Registrar;
 using Renrelia.Hostpanel.Plugins.Namecheap.Domain;
 using Renrelia.Hostpanel.Plugins.Namecheap.Domain.Enums;
+using Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Configuration;
 
 namespace Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Xml;
 
@@ -36,11 +37,11 @@ internal static class NamecheapDomainReader
     public static RegistrarAvailability ReadAvailability(XElement response, string domainName, string command)
     {
         var check = response.Children(CheckResult).FirstOrDefault(entry =>
-                        string.Equals(entry.Attr(ListEntry), domainName, StringComparison.OrdinalIgnoreCase))
+                        string.Equals(entry.Attr(NamecheapAttributes.Domain), domainName, StringComparison.OrdinalIgnoreCase))
             ?? throw new NamecheapUnexpectedReplyException(command);
-        var available = check.Attr("Available")
+        var available = check.Attr(NamecheapAttributes.Available)
             ?? throw new NamecheapUnexpectedReplyException(command);
-        var errorNo = check.Attr("ErrorNo");
+        var errorNo = check.Attr(NamecheapAttributes.ErrorNo);
         // The error number is checked before Available, so a failed check never reads as a plain
         // unavailable name. An error number that does not parse as an integer also counts as an
         // error.
@@ -56,19 +57,19 @@ internal static class NamecheapDomainReader
         {
             return new RegistrarAvailability(false) { Reason = RegistrarAvailabilityReason.Unavailable };
         }
-        if (!NamecheapXml.IsTrue(check.Attr("IsPremiumName")))
+        if (!NamecheapXml.IsTrue(check.Attr(NamecheapAttributes.IsPremiumName)))
         {
             return new RegistrarAvailability(true);
         }
         // A premium name without a positive registration price is refused as a provider error
         // rather than offered at no cost.
-        var registration = ReadPrice(check.Attr("PremiumRegistrationPrice"));
+        var registration = ReadPrice(check.Attr(NamecheapAttributes.PremiumRegistrationPrice));
         if (registration is null)
         {
             return new RegistrarAvailability(false) { Reason = RegistrarAvailabilityReason.ProviderError };
         }
         // The renewal price is optional; a missing, zero or unparseable value stays null.
-        var renewal = ReadPrice(check.Attr("PremiumRenewalPrice"));
+        var renewal = ReadPrice(check.Attr(NamecheapAttributes.PremiumRenewalPrice));
         return new RegistrarAvailability(true)
         {
             Reason = RegistrarAvailabilityReason.Premium,
@@ -93,11 +94,11 @@ internal static class NamecheapDomainReader
                        ?? throw new NamecheapUnexpectedReplyException(command))
             .Children(ListEntry)
             .Select(entry => new NamecheapDomainSummary(
-                entry.Attr("Name") ?? string.Empty,
-                NamecheapDates.Parse(entry.Attr("Expires")),
-                NamecheapXml.IsTrue(entry.Attr("IsLocked")),
-                NamecheapXml.IsTrue(entry.Attr("IsOurDNS")),
-                NamecheapXml.IsTrue(entry.Attr("IsExpired"))))
+                entry.Attr(NamecheapAttributes.Name) ?? string.Empty,
+                NamecheapDates.Parse(entry.Attr(NamecheapAttributes.Expires)),
+                NamecheapXml.IsTrue(entry.Attr(NamecheapAttributes.IsLocked)),
+                NamecheapXml.IsTrue(entry.Attr(NamecheapAttributes.IsOurDns)),
+                NamecheapXml.IsTrue(entry.Attr(NamecheapAttributes.IsExpired))))
             // A row with no name is skipped.
             .Where(summary => summary.Name.Length > 0)
             .ToList();
@@ -118,7 +119,7 @@ internal static class NamecheapDomainReader
         var guarded = guardId is { Length: > 0 } && guardId != NoSubscriptionId;
         var privacy = !guarded
             ? NamecheapPrivacy.NotPresent
-            : NamecheapXml.IsTrue(whoisguard?.Attr("Enabled"))
+            : NamecheapXml.IsTrue(whoisguard?.Attr(NamecheapAttributes.Enabled))
                 ? NamecheapPrivacy.Enabled
                 : NamecheapPrivacy.Disabled;
         // Child and Text accept null, so a missing DomainDetails reaches the date parser as empty
@@ -142,7 +143,7 @@ internal static class NamecheapDomainReader
         var list = (response.Child(TransferListResult)
                        ?? throw new NamecheapUnexpectedReplyException(command))
             .Children(TransferEntry)
-            .Select(entry => entry.Attr("DomainName") ?? string.Empty)
+            .Select(entry => entry.Attr(NamecheapAttributes.DomainName) ?? string.Empty)
             .Where(name => name.Length > 0)
             .ToList();
         var totalItems = NamecheapXml.ToInt(response.Child(Paging)?.Child(TotalItems)?.Text());

@@ -19,7 +19,7 @@ internal static class NamecheapNameserverReader
         var ip = response.Child(NamecheapResults.NsInfo)
             ?? throw new NamecheapUnexpectedReplyException(command);
         var addresses = new List<string>();
-        var attribute = ip.Attr("IP");
+        var attribute = ip.Attr(NamecheapAttributes.Ip);
         if (attribute is not null && attribute.Length > 0)
         {
             addresses.Add(attribute.Trim());

@@ -2,6 +2,7 @@ using System.Globalization;
 using System.Xml.Linq;
 using Hostpanel.Sdk.Plugins.Registrar;
 using Renrelia.Hostpanel.Plugins.Namecheap.Domain;
+using Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Configuration;
 
 namespace Renrelia.Hostpanel.Plugins.Namecheap.Infrastructure.Xml;
 
@@ -38,11 +39,11 @@ internal static class NamecheapPricingReader
         var transfer = new Dictionary<string, Dictionary<int, decimal>>(StringComparer.Ordinal);
         var renew = new Dictionary<string, Dictionary<int, decimal>>(StringComparer.Ordinal);
         foreach (var productType in result.Children(ProductTypeName)
-                     .Where(entry => string.Equals(entry.Attr("Name"), DomainProductType, StringComparison.OrdinalIgnoreCase)))
+                     .Where(entry => string.Equals(entry.Attr(NamecheapAttributes.Name), DomainProductType, StringComparison.OrdinalIgnoreCase)))
         {
             foreach (var category in productType.Children(ProductCategoryName))
             {
-                var target = TargetOf(category.Attr("Name"), register, transfer, renew);
+                var target = TargetOf(category.Attr(NamecheapAttributes.Name), register, transfer, renew);
                 if (target is null)
                 {
                     continue;
@@ -92,31 +93,31 @@ internal static class NamecheapPricingReader
         string command)
     {
         // ".COM " and "com" both become the key "com". A product without a name is skipped.
-        var tld = product.Attr("Name")?.Trim().TrimStart('.').ToLowerInvariant();
+        var tld = product.Attr(NamecheapAttributes.Name)?.Trim().TrimStart('.').ToLowerInvariant();
         if (string.IsNullOrEmpty(tld))
         {
             return;
         }
         foreach (var price in product.Children(PriceName))
         {
-            var amount = price.Attr(PriceName);
+            var amount = price.Attr(NamecheapAttributes.Price);
             // Only the yearly tariff is read.
-            if (!string.Equals(price.Attr("DurationType"), YearDuration, StringComparison.OrdinalIgnoreCase)
+            if (!string.Equals(price.Attr(NamecheapAttributes.DurationType), YearDuration, StringComparison.OrdinalIgnoreCase)
                 || string.IsNullOrWhiteSpace(amount))
             {
                 continue;
             }
             // Duration is required only once the row is a yearly row with an amount; such a row
             // without a readable duration is an unexpected reply.
-            var years = NamecheapXml.ToInt(price.Attr("Duration"))
+            var years = NamecheapXml.ToInt(price.Attr(NamecheapAttributes.Duration))
                 ?? throw new NamecheapUnexpectedReplyException(command);
             // The announced tariff is the per-year rate, so the surcharge is
             // spread across its period with the price itself.
             var unit = ReadAmount(amount, command);
-            var extra = price.Attr("AdditionalCost") is { Length: > 0 } additional
+            var extra = price.Attr(NamecheapAttributes.AdditionalCost) is { Length: > 0 } additional
                 ? ReadAmount(additional, command)
                 : 0m;
-            var currency = price.Attr("Currency")?.Trim().ToUpperInvariant();
+            var currency = price.Attr(NamecheapAttributes.Currency)?.Trim().ToUpperInvariant();
             if (string.IsNullOrEmpty(currency)
                 || (currencies.TryGetValue(tld, out var seen) && seen != currency))
             {
