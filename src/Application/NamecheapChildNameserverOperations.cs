@@ -99,14 +99,14 @@ internal sealed class NamecheapChildNameserverOperations
         CancellationToken ct) =>
         NamecheapTargets.ActionAsync(_api, connection, domain.Name, async (credentials, name) =>
         {
-            var tld = await _api.FindDomainAsync(credentials, name, ct);
+            var found = await _api.FindDomainAsync(credentials, name, ct);
 
-            if (tld.Failure is { } failure)
+            if (found.Failure is { } failure)
             {
                 return NamecheapOutcomes.ActionFailure(failure);
             }
 
-            if (tld.Value is null)
+            if (found.Value is null)
             {
                 return OperationResult<RegistrarRefusalReason>.NotFound();
             }

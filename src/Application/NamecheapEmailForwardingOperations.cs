@@ -85,9 +85,9 @@ internal sealed class NamecheapEmailForwardingOperations(INamecheapApi api)
         Func<List<NamecheapEmailForward>, OperationResult<RegistrarRefusalReason>?> change,
         CancellationToken ct) => NamecheapTargets.ActionAsync(api, connection, domain.Name, async (credentials, name) =>
     {
-        var dns = await api.FindDomainAsync(credentials, name, ct);
-        if (dns.Failure is { } failure) return NamecheapOutcomes.ActionFailure(failure);
-        if (dns.Value is not { } summary) return OperationResult<RegistrarRefusalReason>.NotFound();
+        var found = await api.FindDomainAsync(credentials, name, ct);
+        if (found.Failure is { } failure) return NamecheapOutcomes.ActionFailure(failure);
+        if (found.Value is not { } summary) return OperationResult<RegistrarRefusalReason>.NotFound();
         if (!summary.IsOurDns) return NamecheapOutcomes.ActionRefused(RegistrarRefusalReason.Unsupported);
 
         var forwards = await api.GetEmailForwardsAsync(credentials, name, ct);

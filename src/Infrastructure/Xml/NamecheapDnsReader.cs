@@ -43,12 +43,12 @@ internal static class NamecheapDnsReader {
             NamecheapXml.ToInt(NamecheapXml.Attr(entry, NamecheapAttributes.MxPref)))).ToList();
 
         // An email type that is empty or only whitespace is read as none.
-        var usesProvider = NamecheapXml.Attr(result, "EmailType")?.Trim();
+        var emailType = NamecheapXml.Attr(result, "EmailType")?.Trim();
         // Records keep answer order. A missing Name, Type or Address becomes empty, HostId may be
         // null, and MXPref is null when absent.
         return new NamecheapDnsZone(
             NamecheapXml.IsTrue(NamecheapXml.Attr(result, NamecheapAttributes.IsUsingOurDns)),
-            string.IsNullOrEmpty(usesProvider) ? null : usesProvider,
+            string.IsNullOrEmpty(emailType) ? null : emailType,
             hosts);
     }
 

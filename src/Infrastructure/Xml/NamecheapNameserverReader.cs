@@ -16,16 +16,16 @@ internal static class NamecheapNameserverReader
     /// </summary>
     public static NamecheapChildNameserver ReadInfo(XElement response, string hostName, string command)
     {
-        var ip = response.Child(NamecheapResults.NsInfo)
+        var result = response.Child(NamecheapResults.NsInfo)
             ?? throw new NamecheapUnexpectedReplyException(command);
         var addresses = new List<string>();
-        var attribute = ip.Attr(NamecheapAttributes.Ip);
+        var attribute = result.Attr(NamecheapAttributes.Ip);
         if (attribute is not null && attribute.Length > 0)
         {
             addresses.Add(attribute.Trim());
         }
         // Descendants rather than Elements, so IP elements nested at any depth are collected.
-        addresses.AddRange(ip.Descendants()
+        addresses.AddRange(result.Descendants()
             .Where(element => string.Equals(element.Name.LocalName, "IP", StringComparison.OrdinalIgnoreCase))
             .Select(element => element.Value.Trim())
             .Where(text => text.Length > 0));
