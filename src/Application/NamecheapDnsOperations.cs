@@ -195,16 +195,15 @@ internal sealed class NamecheapDnsOperations
             }
 
             List<NamecheapDnsHost> hosts = [.. current.Hosts];
-            OperationResult<RegistrarRefusalReason>? refused = change(hosts);
-            if (refused is not null)
+            OperationResult<RegistrarRefusalReason>? outcome = change(hosts);
+            if (outcome is not null)
             {
-                return refused;
+                return outcome;
             }
 
             // The write is built from what change left in hosts, not from current.Hosts.
-            NamecheapReply result = await _api.SetHostsAsync(
-                credentials, name, current.Edited(hosts, addsMx), ct);
-            return NamecheapOutcomes.ActionResult(result);
+            return NamecheapOutcomes.ActionResult(await _api.SetHostsAsync(
+                credentials, name, current.Edited(hosts, addsMx), ct));
         });
     }
 }

@@ -71,6 +71,6 @@ internal sealed class NamecheapDomainListOperations
         }
 
         // NumberStyles.None: no sign, no whitespace.
-        return int.TryParse(cursor, NumberStyles.None, CultureInfo.InvariantCulture, out page) && page is not < FirstPage;
+        return int.TryParse(cursor, NumberStyles.None, CultureInfo.InvariantCulture, out page) && page >= FirstPage;
     }
 }

@@ -39,9 +39,8 @@ internal sealed class NamecheapRequestSender {
         };
 
         // The command is escaped for the query string and also travels unescaped in the form body.
-        var url = $"{connection.Endpoint}?Command={Uri.EscapeDataString(command)}";
+        var requestUri = new Uri($"{connection.Endpoint}?Command={Uri.EscapeDataString(command)}");
         HttpClient client = _transport.CreateClient();
-        var requestUri = new Uri(url);
         using var request = new HttpRequestMessage(HttpMethod.Post, requestUri) {
             Content = new FormUrlEncodedContent(fields)
         };
